@@ -151,10 +151,7 @@ namespace Microsoft.SmallBasic.Library
         }
         public static Primitive GetRandomColor()
         {
-            lock (random)
-            {
-                return string.Format("#{0:X2}{1:X2}{2:X2}", random.Next(256), random.Next(256), random.Next(256));
-            }
+            return string.Format("#{0:X2}{1:X2}{2:X2}", random.Next(256), random.Next(256), random.Next(256));
         }
         public static Primitive BrushColor
         {
@@ -279,12 +276,9 @@ namespace Microsoft.SmallBasic.Library
         public static Primitive LoadImage(Primitive path)
         {
             Image image = Image.FromFile(((string)path).Replace('\\', System.IO.Path.DirectorySeparatorChar));
-            lock (images)
-            {
-                string name = "ImageList" + (images.Count + 1);
-                images[name] = image;
-                return name;
-            }
+            string name = "ImageList" + (images.Count + 1);
+            images[name] = image;
+            return name;
         }
     }
 
@@ -347,7 +341,7 @@ namespace Microsoft.SmallBasic.Library
             {
                 GraphicsWindow.Call(() =>
                 {
-                    timer.Interval = Math.Max(1, (int)value.Number);
+                    timer.Interval = (int)value.Number;
                     timer.Start();
                 });
             }
@@ -431,7 +425,7 @@ namespace Microsoft.SmallBasic.Library
         }
         public static void SetOpacity(Primitive shapeName, Primitive level)
         {
-            Change(shapeName, shape => shape.opacity = Math.Max(0, Math.Min(100, (int)level.Number)));
+            Change(shapeName, shape => shape.opacity = (int)level.Number);
         }
     }
 }
