@@ -16,9 +16,9 @@ namespace DrawUnit
         internal int nShapes;
         public Draw()
         {
-            at();
+            Init();
         }
-        public void at()
+        public void Init()
         {
             width = GWWIDTH;
             height = GWHEIGHT;
