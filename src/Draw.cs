@@ -24,7 +24,6 @@ namespace DrawUnit
             height = GWHEIGHT;
             CX = width / 2;
             CY = height / 2;
-            Draw self = this;
             int imageCount = 6;
             string[] images = new string[imageCount];
             int k = 0;
@@ -39,8 +38,7 @@ namespace DrawUnit
                 k++;
             }
 
-            self.img = images;
-            Draw owner = this;
+            img = images;
             int shapeCount = N_SHAPES;
             string[] shapeNames = new string[shapeCount];
             int j = 0;
@@ -55,12 +53,11 @@ namespace DrawUnit
                 j++;
             }
 
-            owner.name = shapeNames;
+            name = shapeNames;
             nShapes = 0;
         }
         public void Prepare()
         {
-            Draw self = this;
             Microsoft.SmallBasic.Library.GraphicsWindow.Hide();
             Microsoft.SmallBasic.Library.GraphicsWindow.Title = (Microsoft.SmallBasic.Library.Primitive)"Трансформации фигур";
             Microsoft.SmallBasic.Library.GraphicsWindow.Width = (Microsoft.SmallBasic.Library.Primitive)GWWIDTH;
@@ -77,7 +74,7 @@ namespace DrawUnit
             img[3] = (string)Microsoft.SmallBasic.Library.ImageList.LoadImage((Microsoft.SmallBasic.Library.Primitive)(dir + "\\4.png"));
             img[4] = (string)Microsoft.SmallBasic.Library.ImageList.LoadImage((Microsoft.SmallBasic.Library.Primitive)(dir + "\\5.png"));
             img[5] = (string)Microsoft.SmallBasic.Library.ImageList.LoadImage((Microsoft.SmallBasic.Library.Primitive)(dir + "\\6.png"));
-            self.CreateGUI();
+            CreateGUI();
         }
         internal void CreateGUI()
         {
@@ -85,7 +82,6 @@ namespace DrawUnit
             int step = 40;
             int left = width - 80;
             int idx = 0;
-            Draw self = this;
             int buttonCount = 6;
             string[] buttons = new string[buttonCount];
             int k = 0;
@@ -100,7 +96,7 @@ namespace DrawUnit
                 k++;
             }
 
-            self.btn = buttons;
+            btn = buttons;
             btn[idx] = (string)Microsoft.SmallBasic.Library.Controls.AddButton((Microsoft.SmallBasic.Library.Primitive)"Эллипс", (Microsoft.SmallBasic.Library.Primitive)left, (Microsoft.SmallBasic.Library.Primitive)(top + step * idx));
             Microsoft.SmallBasic.Library.Controls.SetSize((Microsoft.SmallBasic.Library.Primitive)btn[idx], (Microsoft.SmallBasic.Library.Primitive)80, (Microsoft.SmallBasic.Library.Primitive)30);
             idx++;
@@ -124,39 +120,38 @@ namespace DrawUnit
         }
         internal void OnClick()
         {
-            Draw self = this;
             if (nShapes < N_SHAPES - 1)
             {
                 nShapes++;
                 string clicked = ((Microsoft.SmallBasic.Library.Controls.LastClickedButton.ToString()));
                 if (clicked == btn[0])
                 {
-                    self.AddEllipse();
+                    AddEllipse();
                 }
                 else
                     if (clicked == btn[1])
                 {
-                    self.AddLine();
+                    AddLine();
                 }
                 else
                     if (clicked == btn[2])
                 {
-                    self.AddRectangle();
+                    AddRectangle();
                 }
                 else
                     if (clicked == btn[3])
                 {
-                    self.AddTriangle();
+                    AddTriangle();
                 }
                 else
                     if (clicked == btn[4])
                 {
-                    self.AddText();
+                    AddText();
                 }
                 else
                     if (clicked == btn[5])
                 {
-                    self.AddImage();
+                    AddImage();
                 }
             }
         }
