@@ -157,9 +157,8 @@ namespace DrawUnit
         }
         internal void OnTick()
         {
-            string[] shapeNames = name;
             string shape = "";
-            System.Collections.Generic.IEnumerator<string> it = ((System.Collections.Generic.IEnumerable<string>)shapeNames).GetEnumerator();
+            System.Collections.Generic.IEnumerator<string> it = ((System.Collections.Generic.IEnumerable<string>)name).GetEnumerator();
             int opacity;
             try
             {
@@ -248,8 +247,7 @@ namespace DrawUnit
         internal void AddImage()
         {
             int index = (PABCSystem.PABCSystem.Random(6));
-            string image = (img[index]);
-            name[nShapes] = (string)Microsoft.SmallBasic.Library.Shapes.AddImage((Microsoft.SmallBasic.Library.Primitive)image);
+            name[nShapes] = (string)Microsoft.SmallBasic.Library.Shapes.AddImage((Microsoft.SmallBasic.Library.Primitive)img[index]);
             int x = (PABCSystem.PABCSystem.Random(width - 160));
             int y = (PABCSystem.PABCSystem.Random(height - 60));
             Microsoft.SmallBasic.Library.Shapes.Move((Microsoft.SmallBasic.Library.Primitive)name[nShapes], (Microsoft.SmallBasic.Library.Primitive)x, (Microsoft.SmallBasic.Library.Primitive)y);
