@@ -24,7 +24,7 @@ namespace DrawUnit
             height = GWHEIGHT;
             CX = width / 2;
             CY = height / 2;
-            int imageCount = 6;
+            int imageCount = N_IMAGE;
             string[] images = new string[imageCount];
             int k = 0;
             while (true)
@@ -246,7 +246,7 @@ namespace DrawUnit
         }
         internal void AddImage()
         {
-            int index = (PABCSystem.PABCSystem.Random(6));
+            int index = (PABCSystem.PABCSystem.Random(N_IMAGE));
             name[nShapes] = (string)Microsoft.SmallBasic.Library.Shapes.AddImage((Microsoft.SmallBasic.Library.Primitive)img[index]);
             int x = (PABCSystem.PABCSystem.Random(width - 160));
             int y = (PABCSystem.PABCSystem.Random(height - 60));
